@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace DunkMaster
+{
+	/// <summary>
+	/// Empty component with no members.
+	/// </summary>
+	public class GameUpgrade : MonoBehaviour 
+	{
+	}
+}
