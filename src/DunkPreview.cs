@@ -3,7 +3,6 @@ using AFramework;
 using UnityEngine;
 using Spine.Unity;
 using DG.Tweening;
-using Sirenix.OdinInspector;
 
 public class DunkPreview : SingletonMono<DunkPreview>
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DunkMaster;
-using Coffee.UIExtensions;
 using AFramework;
 
 /// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DunkMaster;
 using DG.Tweening;
-using Coffee.UIExtensions;
 using AFramework;
 
 /// <summary>

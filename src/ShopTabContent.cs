@@ -1,4 +1,3 @@
-using AFramework.LIVEOPS;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;

@@ -1,4 +1,3 @@
-using AFramework.LIVEOPS;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
@@ -160,9 +159,7 @@ public class VipTabContent : UIBehaviour
     {
         SoundManager.instance.PlaySFX(SoundManager.SOUND_SFX.SFX_BTN);
 
-        // The check uses RewardType, while the next two calls use RewardAmount as the booster
-        // type.
-        if (Singleton<GameData>.instance.IsFreeTryRemain((GameData.ForeverBoosterType)MConfig.ShopItemRewards[0].RewardType))
+        if (Singleton<GameData>.instance.IsFreeTryRemain((GameData.ForeverBoosterType)MConfig.ShopItemRewards[0].RewardAmount))
         {
             Singleton<GameData>.instance.UseFreeTry((GameData.ForeverBoosterType)MConfig.ShopItemRewards[0].RewardAmount);
             // FreeTryVIP is in minutes; one minute is 60 seconds here.
@@ -207,7 +204,7 @@ public class VipTabContent : UIBehaviour
         }
 
         // The popup appears whether or not anything was restored.
-        SingletonMono<PopupManager>.instance.Push("PopupOk", "Restore", "All item has been restored!");
+        SingletonMono<PopupManager>.instance.Push("PopupOK", "Restore", "All item has been restored!");
     }
 
     private System.Collections.IEnumerator CRUpdateTryCoundown()

@@ -91,7 +91,7 @@ namespace DunkMaster
                 }
 
                 int index = ArtifactConfig.Record[i].Index;
-                ArtifactBuffType _buffType = GetArtifactConfig(index).Buff[0].Type;
+                ArtifactBonusType _buffType = GetArtifactConfig(index).Buff[0].Type;
                 mBonus[(int)_buffType] += GetArtifactValue(index);
             }
         }

@@ -30,9 +30,9 @@ namespace DunkMaster
             {
                 return;
             }
-            // Rage below Rage2 plays "1", below Rage4 plays "2", and anything higher plays "3".
+            // Rage below Medium plays "1", below Ultra plays "2", and anything higher plays "3".
             // This relies on the RageType enum order.
-            mSkeletonAnimation.state.SetAnimation(0, ((int)_rage < (int)RageType.Rage2) ? "1" : ((int)_rage < (int)RageType.Rage4) ? "2" : "3", true);
+            mSkeletonAnimation.state.SetAnimation(0, ((int)_rage < (int)RageType.Medium) ? "1" : ((int)_rage < (int)RageType.Ultra) ? "2" : "3", true);
         }
 
     }

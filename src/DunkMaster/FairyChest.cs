@@ -1,6 +1,5 @@
 using AFramework;
 using DunkMaster;
-using Sirenix.OdinInspector;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

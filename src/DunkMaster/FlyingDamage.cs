@@ -19,7 +19,7 @@ namespace DunkMaster
             ObjectPool.CachePool(sPrefab, cacheNum);
         }
 
-        public static FlyingDamage CreateObject(string _damage, int mutil, Vector2 pos, bool _Crit)
+        public static FlyingDamage CreateObject(string _damage, int mutil, Vector2 pos, bool _Crit = false)
         {
             FlyingDamage fd = ObjectPool.GetPool(sPrefab).GetObject() as FlyingDamage;
             // A multiplier of 1 or less shows only the damage, for example "120"; 3 shows "120x3".

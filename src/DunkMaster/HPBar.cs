@@ -22,8 +22,7 @@ namespace DunkMaster
             {
                 displayHP = maxHp;
             }
-            // Fill is computed by BigInteger division before conversion to float.
-            FillBar.fillAmount = Mathf.Clamp01((displayHP / maxHp).ToFloat());
+            FillBar.fillAmount = Mathf.Clamp01(displayHP.ToFloat() / maxHp.ToFloat());
 
             HPText.text = string.Format("{0}/{1}", displayHP.ToDisplayString(true), maxHp.ToDisplayString(true));
         }

@@ -463,6 +463,9 @@ namespace DunkMaster
             // of 0.5 gives a multiplier of 1.
             BigInteger reward = _enemy.Reward * ((Singleton<GameData>.instance.IsBoughtForeverBooster(GameData.ForeverBoosterType.x2EnemyReward))?2:1);
             reward *= (BigInteger)(1 + Singleton<ArtifactManager>.instance.mBonus[(int)ArtifactBonusType.BasketGoldBonus]);
+            // The x2Reward booster multiplies it while active, and a Lucky roll (a percent) doubles it.
+            reward *= (BigInteger)(SingletonMono<BoosterManager>.instance.IsBoosterActived(ActionBoosterType.x2Reward) ? SingletonMono<BoosterManager>.instance.BoosterModifier(ActionBoosterType.x2Reward) : 1);
+            reward *= (Random.Range(0, 100) < SingletonMono<MainCharacter>.instance.GetLuckyChange()) ? 2 : 1;
             Singleton<GameData>.instance.AddGold(reward);
             if (mCurrentCloth != null)
             {

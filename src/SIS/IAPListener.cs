@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Purchasing;
 using GameAnalyticsSDK;
-using UnityEngine.SceneManagement;
 using AFramework;
 using DunkMaster;
 

@@ -1,0 +1,7 @@
+namespace AFramework
+{
+    public static class CustomDelegate
+    {
+        public delegate void void_None();
+    }
+}

@@ -1,0 +1,214 @@
+// Stand-in for the Unity engine: EngineHost is this stand-in's own host API (not Unity's), used by the example and the tests to run frames and feed input.
+using System;
+using System.Collections.Generic;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// The stand-in's own host API (Unity has no such class). The host builds scene objects
+    /// with new GameObject / AddComponent / Instantiate, sets their references, then calls Step
+    /// once per frame. Nothing runs before the first Step: it fills the blank placeholders of
+    /// every scene component and starts the scene (Awake/OnEnable of the active objects).
+    /// </summary>
+    public static class EngineHost
+    {
+        private static double sFixedTime;
+
+        /// <summary>
+        /// Raised by Reset after the world is cleared, for stand-ins and singletons to drop their state.
+        /// </summary>
+        public static event Action Resetting;
+
+        /// <summary>
+        /// Raised once a frame after Update (and its coroutines) with Time.deltaTime.
+        /// </summary>
+        public static event Action<float> Ticked;
+
+        /// <summary>
+        /// When set, Debug.Log* print to standard output.
+        /// </summary>
+        public static bool Verbose { get; set; }
+
+        public static bool SceneStarted { get { return World.sStarted; } }
+
+        /// <summary>
+        /// The scene's root objects in creation order (a copy).
+        /// </summary>
+        public static IEnumerable<GameObject> Roots { get { return World.sRoots.ToArray(); } }
+
+        /// <summary>
+        /// "Root/Child/Child".
+        /// </summary>
+        public static string PathOf(GameObject go)
+        {
+            string path = go.name;
+            for (Transform t = go.transform.mParent; t != null; t = t.mParent)
+            {
+                path = t.name + "/" + path;
+            }
+            return path;
+        }
+
+        /// <summary>
+        /// Destroys every scene object (no script runs), clears the Resources cache, coroutines,
+        /// pointers and time, reseeds Random with 0, then raises Resetting. The scene is not
+        /// started again until the next Step.
+        /// </summary>
+        public static void Reset()
+        {
+            World.Clear();
+            LifeCycle.sAwake.Clear();
+            Coroutine.Clear();
+            Resources.ClearCache();
+            Input.sPressed.Clear();
+            Time.Reset();
+            Random.InitState(0);
+            sFixedTime = 0;
+            if (Resetting != null)
+            {
+                Resetting();
+            }
+        }
+
+        /// <summary>
+        /// One frame of dt seconds: start the scene if needed; advance Time; Start; fixed steps
+        /// of Time.fixedDeltaTime (FixedUpdate, then Physics2D); Update; coroutines; Ticked;
+        /// LateUpdate; WaitForEndOfFrame coroutines; destroys.
+        /// </summary>
+        public static void Step(float dt)
+        {
+            if (!World.sStarted)
+            {
+                StartScene();
+            }
+            Time.Advance(dt);
+            LifeCycle.RunStarts();
+
+            float frameDelta = Time.deltaTime;
+            float fixedStep = Time.fixedDeltaTime;
+            sFixedTime += frameDelta;
+            while (fixedStep > 0f && sFixedTime >= fixedStep - 1e-6)
+            {
+                sFixedTime -= fixedStep;
+                Time.SetDeltaTime(fixedStep);
+                LifeCycle.Run("FixedUpdate");
+                Physics2D.Simulate(fixedStep);
+            }
+            Time.SetDeltaTime(frameDelta);
+
+            LifeCycle.Run("Update");
+            Coroutine.Run(false);
+            if (Ticked != null)
+            {
+                foreach (Action<float> listener in Ticked.GetInvocationList())
+                {
+                    LifeCycle.Guard("Ticked", () => listener(frameDelta));
+                }
+            }
+            LifeCycle.Run("LateUpdate");
+            Coroutine.Run(true);
+            World.DestroyPending();
+        }
+
+        private static void StartScene()
+        {
+            Placeholders.FillScene();
+            World.sStarted = true;
+            foreach (GameObject root in World.sRoots.ToArray())
+            {
+                if (root.mActiveSelf && !root.mDestroyed)
+                {
+                    LifeCycle.ActivateTree(root);
+                }
+            }
+        }
+
+        /// <summary>
+        /// A pointer goes down on target (null: on nothing): IPointerDownHandler on its
+        /// components; Input.touches shows the pointer until Release.
+        /// </summary>
+        public static void Press(GameObject target, Vector2 screenPos, int pointerId = 0)
+        {
+            Input.sPressed[pointerId] = screenPos;
+            Dispatch<IPointerDownHandler>(target, screenPos, pointerId, (h, e) => h.OnPointerDown(e));
+        }
+
+        public static void Drag(GameObject target, Vector2 screenPos, int pointerId = 0)
+        {
+            if (Input.sPressed.ContainsKey(pointerId))
+            {
+                Input.sPressed[pointerId] = screenPos;
+            }
+            Dispatch<IDragHandler>(target, screenPos, pointerId, (h, e) => h.OnDrag(e));
+        }
+
+        public static void Release(GameObject target, Vector2 screenPos, int pointerId = 0)
+        {
+            Input.sPressed.Remove(pointerId);
+            Dispatch<IPointerUpHandler>(target, screenPos, pointerId, (h, e) => h.OnPointerUp(e));
+        }
+
+        /// <summary>
+        /// On an active target: an interactable, enabled Button gets onClick.Invoke(), and every
+        /// enabled IPointerClickHandler is called unless the target has a disabled Collider2D.
+        /// Returns whether anything took the click.
+        /// </summary>
+        public static bool Click(GameObject target)
+        {
+            if (target == null || !target.activeInHierarchy)
+            {
+                return false;
+            }
+            Button button = target.GetComponent<Button>();
+            bool taken = button != null && button.interactable && button.enabled;
+            if (taken)
+            {
+                LifeCycle.Guard("Click " + PathOf(target), () => button.onClick.Invoke());
+            }
+            Collider2D collider = target.GetComponent<Collider2D>();
+            if (collider == null || collider.enabled)
+            {
+                taken |= Dispatch<IPointerClickHandler>(target, Vector2.zero, 0, (h, e) => h.OnPointerClick(e));
+            }
+            return taken;
+        }
+
+        private static bool Dispatch<T>(GameObject target, Vector2 screenPos, int pointerId, Action<T, PointerEventData> call)
+        {
+            bool taken = false;
+            if (target != null && target.activeInHierarchy)
+            {
+                PointerEventData data = new PointerEventData();
+                data.position = screenPos;
+                data.pointerId = pointerId;
+                foreach (T handler in target.GetComponents<T>())
+                {
+                    Behaviour b = handler as Behaviour;
+                    if (b == null || b.enabled)
+                    {
+                        LifeCycle.Guard(typeof(T).Name + " " + PathOf(target), () => call(handler, data));
+                        taken = true;
+                    }
+                }
+            }
+            return taken;
+        }
+
+        /// <summary>
+        /// OnApplicationFocus(hasFocus), then OnApplicationPause(!hasFocus), on every started
+        /// behaviour that is enabled on an active object (Quit: OnApplicationQuit likewise).
+        /// </summary>
+        public static void Focus(bool hasFocus)
+        {
+            LifeCycle.Run("OnApplicationFocus", hasFocus, typeof(bool));
+            LifeCycle.Run("OnApplicationPause", !hasFocus, typeof(bool));
+        }
+
+        public static void Quit()
+        {
+            LifeCycle.Run("OnApplicationQuit");
+        }
+    }
+}
