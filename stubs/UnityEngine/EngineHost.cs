@@ -153,7 +153,8 @@ namespace UnityEngine
         /// <summary>
         /// On an active target: an interactable, enabled Button gets onClick.Invoke(), and every
         /// enabled IPointerClickHandler is called unless the target has a disabled Collider2D.
-        /// Returns whether anything took the click.
+        /// As in Unity, the handlers are gathered before any is called, so they are still called
+        /// when onClick closes the target's popup. Returns whether anything took the click.
         /// </summary>
         public static bool Click(GameObject target)
         {
@@ -161,18 +162,24 @@ namespace UnityEngine
             {
                 return false;
             }
+            Collider2D collider = target.GetComponent<Collider2D>();
+            List<IPointerClickHandler> handlers = new List<IPointerClickHandler>();
+            if (collider == null || collider.enabled)
+            {
+                handlers.AddRange(Array.FindAll(target.GetComponents<IPointerClickHandler>(), h => !(h is Behaviour) || ((Behaviour)h).enabled));
+            }
             Button button = target.GetComponent<Button>();
             bool taken = button != null && button.interactable && button.enabled;
             if (taken)
             {
                 LifeCycle.Guard("Click " + PathOf(target), () => button.onClick.Invoke());
             }
-            Collider2D collider = target.GetComponent<Collider2D>();
-            if (collider == null || collider.enabled)
+            PointerEventData data = new PointerEventData();
+            foreach (IPointerClickHandler handler in handlers)
             {
-                taken |= Dispatch<IPointerClickHandler>(target, Vector2.zero, 0, (h, e) => h.OnPointerClick(e));
+                LifeCycle.Guard("IPointerClickHandler " + PathOf(target), () => handler.OnPointerClick(data));
             }
-            return taken;
+            return taken || handlers.Count > 0;
         }
 
         private static bool Dispatch<T>(GameObject target, Vector2 screenPos, int pointerId, Action<T, PointerEventData> call)
