@@ -155,15 +155,13 @@ namespace DunkMaster
                 return;
             }
 
-            // The swipe tutorial follows the shoot tutorial on the next touch; nothing else
-            // triggers it. Checked before OnTouch, so the touch that ends the shoot tutorial does
-            // not start it.
+            // The swipe tutorial follows the shoot tutorial; nothing else triggers it. Checked
+            // after OnTouch, so the touch that ends the shoot tutorial shows the swipe hint.
             TutorialManager tutorial = SingletonMono<TutorialManager>.instance;
-            bool startSwipeTutorial = !tutorial.OnTutorial
-                && tutorial.IsCompleteTutorial((int)TutorialType.ShootTutorial)
-                && !tutorial.IsCompleteTutorial((int)TutorialType.SwipeTutorial);
             tutorial.OnTouch();
-            if (startSwipeTutorial)
+            if (!tutorial.OnTutorial
+                && tutorial.IsCompleteTutorial((int)TutorialType.ShootTutorial)
+                && !tutorial.IsCompleteTutorial((int)TutorialType.SwipeTutorial))
             {
                 tutorial.TriggerTutorial((int)TutorialType.SwipeTutorial);
             }
