@@ -222,7 +222,11 @@ public static class Scene
     /// </summary>
     private static TabButton Tab(string name, GameObject parent)
     {
-        return Add<Button>(name, parent).gameObject.AddComponent<TabButton>();
+        TabButton tab = Add<Button>(name, parent).gameObject.AddComponent<TabButton>();
+        // The "new" badge starts hidden; the game shows it.
+        tab.NewIcon = Add<Image>("NewIcon", tab.gameObject);
+        tab.NewIcon.gameObject.SetActive(false);
+        return tab;
     }
 
     private static SkeletonAnimation Skeleton(GameObject go, string data)
