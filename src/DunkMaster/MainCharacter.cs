@@ -456,7 +456,7 @@ namespace DunkMaster
                 {
                     if(target != null)
                     {
-                        BigInteger rainMoney = target.MaxHp * (BigInteger)(BoosterManager.instance.BoosterModifier(ActionBoosterType.MoneyRain)) * mMoneyRainTimer * 2.5f;
+                        BigInteger rainMoney = target.MaxHp * BoosterManager.instance.BoosterModifier(ActionBoosterType.MoneyRain) * mMoneyRainTimer * 2.5f;
                         // Guarantees at least 1 per tick when MaxHp is small.
                         if(rainMoney < 1)
                             rainMoney = 1;
