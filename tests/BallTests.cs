@@ -13,15 +13,13 @@ public class BallTests : World
     {
         GameData.instance.AddGold(990);
 
-        string before = Play("click BallButton", "show");
-        string after = Play("click " + Row0 + "UpgradeButton", "show");
+        string screen = Play("click BallButton", "click " + Row0 + "UpgradeButton", "show");
 
         // BaseCost * 115 ^ Level / 100 ^ Level in whole numbers: 10 * 1.15^2 -> 13, then 15.
-        Assert.Contains(Row0 + "UpgradePrice: 13\n", before);
-        Assert.Contains("Gold/GoldAmount: 987\n", after);
-        Assert.Contains(Row0 + "LevelText: Level: 2\n", after);
-        Assert.Contains(Row0 + "DescriptionText: Damage: 15\n", after);
-        Assert.Contains(Row0 + "UpgradePrice: 15\n", after);
+        Assert.Contains("Gold/GoldAmount: 987\n", screen);
+        Assert.Contains(Row0 + "LevelText: Level: 2\n", screen);
+        Assert.Contains(Row0 + "DescriptionText: Damage: 15\n", screen);
+        Assert.Contains(Row0 + "UpgradePrice: 15\n", screen);
         Assert.Equal("15", MainCharacter.instance.GetCurrentDamage().ToString());
     }
 

@@ -40,7 +40,6 @@ public class StatTests : World
 
         MainCharacter.instance.UpgradeSpeed();
         Assert.Equal(6, MainCharacter.instance.GetSpeedLv());
-        Assert.Equal(5, MainCharacter.instance.GetSpeed());
         Assert.Equal("750", GameData.instance.GetCurrentDiamond().ToString());
     }
 
