@@ -163,16 +163,28 @@ namespace UnityEngine
             }
             Button button = target.GetComponent<Button>();
             bool taken = button != null && button.interactable && button.enabled;
+            // As in Unity's ExecuteEvents, the handlers are gathered before any runs, so those
+            // beside a button that closes its popup (a TutorialButton) still get the click.
+            Collider2D collider = target.GetComponent<Collider2D>();
+            List<IPointerClickHandler> handlers = new List<IPointerClickHandler>();
+            foreach (IPointerClickHandler handler in target.GetComponents<IPointerClickHandler>())
+            {
+                Behaviour b = handler as Behaviour;
+                if ((collider == null || collider.enabled) && (b == null || b.enabled))
+                {
+                    handlers.Add(handler);
+                }
+            }
             if (taken)
             {
                 LifeCycle.Guard("Click " + PathOf(target), () => button.onClick.Invoke());
             }
-            Collider2D collider = target.GetComponent<Collider2D>();
-            if (collider == null || collider.enabled)
+            PointerEventData data = new PointerEventData();
+            foreach (IPointerClickHandler handler in handlers)
             {
-                taken |= Dispatch<IPointerClickHandler>(target, Vector2.zero, 0, (h, e) => h.OnPointerClick(e));
+                LifeCycle.Guard("IPointerClickHandler " + PathOf(target), () => handler.OnPointerClick(data));
             }
-            return taken;
+            return taken || handlers.Count > 0;
         }
 
         private static bool Dispatch<T>(GameObject target, Vector2 screenPos, int pointerId, Action<T, PointerEventData> call)
