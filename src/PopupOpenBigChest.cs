@@ -50,6 +50,8 @@ public class PopupOpenBigChest : PopupBase
         LightEffect.color = lightColor;
 
         int numberItemReward = 4;
+        // Read once: granting the first booster below unlocks boosters.
+        bool boosterUnlocked = SingletonMono<BoosterManager>.instance.IsBoosterUnlocked();
         for (int i = 0; i < ItemImage.Length; i++)
         {
             // The upper bound is exclusive, so this yields 0..5: 0–3 give a booster, 4 gives gold,
@@ -58,7 +60,7 @@ public class PopupOpenBigChest : PopupBase
 
             // Before boosters are unlocked, slot i gets value i, so four slots give one of each
             // booster type.
-            if (!SingletonMono<BoosterManager>.instance.IsBoosterUnlocked())
+            if (!boosterUnlocked)
             {
                 rand = i;
             }
