@@ -170,18 +170,6 @@ namespace UnityEngine
             }
             Button button = target.GetComponent<Button>();
             bool taken = button != null && button.interactable && button.enabled;
-            // As in Unity's ExecuteEvents, the handlers are gathered before any runs, so those
-            // beside a button that closes its popup (a TutorialButton) still get the click.
-            Collider2D collider = target.GetComponent<Collider2D>();
-            List<IPointerClickHandler> handlers = new List<IPointerClickHandler>();
-            foreach (IPointerClickHandler handler in target.GetComponents<IPointerClickHandler>())
-            {
-                Behaviour b = handler as Behaviour;
-                if ((collider == null || collider.enabled) && (b == null || b.enabled))
-                {
-                    handlers.Add(handler);
-                }
-            }
             if (taken)
             {
                 LifeCycle.Guard("Click " + PathOf(target), () => button.onClick.Invoke());
