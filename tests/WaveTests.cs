@@ -57,7 +57,10 @@ public class WaveTests : World
     [Fact]
     public void BeforeTheDunkTutorialABasketAtItsFloorIsFinishedAtOnce()
     {
-        Play("tap", "wait 1");
+        // The shoot tutorial ends without a touch on the action area, so the swipe tutorial
+        // that a touch would start is not running either.
+        TutorialManager.instance.OnTouch();
+        Play("wait 1");
         EnemyLogic basket = LevelManager.instance.GetTarget();
         GameManager.instance.OnDealDamage(1000);
         string screen = Play("wait 1", "show");
