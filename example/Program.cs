@@ -30,7 +30,7 @@ public static class Program
 
 /// <summary>
 /// The commands: wait SECONDS, tap, swipe, click PATH, hold PATH SECONDS, show, quit. A PATH is
-/// one that show prints (see PathOf), or a unique ending of it ("/"-separated).
+/// one that show prints (see EngineHost.PathOf), or a unique ending of it ("/"-separated).
 /// </summary>
 public static class Game
 {
@@ -188,7 +188,7 @@ public static class Game
     {
         foreach (GameObject go in ActiveObjects())
         {
-            string path = PathOf(go);
+            string path = EngineHost.PathOf(go);
             foreach (Text text in go.GetComponents<Text>())
             {
                 if (text.enabled && !string.IsNullOrEmpty(text.text))
@@ -223,7 +223,7 @@ public static class Game
         List<GameObject> found = new List<GameObject>();
         foreach (GameObject go in ActiveObjects())
         {
-            string full = PathOf(go);
+            string full = EngineHost.PathOf(go);
             if (full == path || full.EndsWith("/" + path))
             {
                 found.Add(go);
@@ -242,7 +242,7 @@ public static class Game
             output.WriteLine("several objects match " + path + ":");
             foreach (GameObject go in found)
             {
-                output.WriteLine("  " + PathOf(go));
+                output.WriteLine("  " + EngineHost.PathOf(go));
             }
         }
         return null;
@@ -284,30 +284,6 @@ public static class Game
             }
         }
         return false;
-    }
-
-    /// <summary>
-    /// EngineHost.PathOf, with "#i" after a name that several siblings share (i counts those
-    /// siblings from 0, in order), so each row of a list has a path of its own.
-    /// </summary>
-    public static string PathOf(GameObject go)
-    {
-        Transform parent = go.transform.parent;
-        List<GameObject> siblings = new List<GameObject>();
-        if (parent == null)
-        {
-            siblings.AddRange(EngineHost.Roots);
-        }
-        else
-        {
-            for (int i = 0; i < parent.childCount; ++i)
-            {
-                siblings.Add(parent.GetChild(i).gameObject);
-            }
-        }
-        List<GameObject> namesakes = siblings.FindAll(s => s.name == go.name);
-        string name = namesakes.Count > 1 ? go.name + "#" + namesakes.IndexOf(go) : go.name;
-        return parent == null ? name : PathOf(parent.gameObject) + "/" + name;
     }
 
     private static bool TryParse(string text, out float value)

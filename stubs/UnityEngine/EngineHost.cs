@@ -39,16 +39,27 @@ namespace UnityEngine
         public static IEnumerable<GameObject> Roots { get { return World.sRoots.ToArray(); } }
 
         /// <summary>
-        /// "Root/Child/Child".
+        /// "Root/Child/Child", with "#i" after a name that several siblings share (i counts
+        /// those siblings from 0, in order), so each row of a list has a path of its own.
         /// </summary>
         public static string PathOf(GameObject go)
         {
-            string path = go.name;
-            for (Transform t = go.transform.mParent; t != null; t = t.mParent)
+            Transform parent = go.transform.mParent;
+            List<GameObject> siblings = new List<GameObject>();
+            if (parent == null)
             {
-                path = t.name + "/" + path;
+                siblings.AddRange(World.sRoots);
             }
-            return path;
+            else
+            {
+                for (int i = 0; i < parent.childCount; ++i)
+                {
+                    siblings.Add(parent.GetChild(i).gameObject);
+                }
+            }
+            List<GameObject> namesakes = siblings.FindAll(s => s.name == go.name);
+            string name = namesakes.Count > 1 ? go.name + "#" + namesakes.IndexOf(go) : go.name;
+            return parent == null ? name : PathOf(parent.gameObject) + "/" + name;
         }
 
         /// <summary>
