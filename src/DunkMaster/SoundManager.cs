@@ -4,8 +4,7 @@ using UnityEngine;
 namespace DunkMaster
 {
     /// <summary>
-    /// Sound settings, saved under "sound". No audio is played here: PlaySFX only records the last
-    /// effect played, and only while sound effects are on.
+    /// Sound settings, saved under "sound". This build has no audio output, so effects are silent.
     /// </summary>
     public class SoundManager : SingletonMono<SoundManager>, ISaveData
     {
@@ -26,12 +25,6 @@ namespace DunkMaster
         }
 
         private SoundSaveData mData = new SoundSaveData();
-
-        /// <summary>
-        /// Number of effects played so far, and the last one.
-        /// </summary>
-        public int SFXPlayCount { get; private set; }
-        public SOUND_SFX LastSFX { get; private set; }
 
         public bool MusicState
         {
@@ -55,12 +48,6 @@ namespace DunkMaster
 
         public void PlaySFX(SOUND_SFX sfx)
         {
-            if (!mData.SFXOn)
-            {
-                return;
-            }
-            LastSFX = sfx;
-            SFXPlayCount++;
         }
 
         #region Save & Load
