@@ -78,15 +78,11 @@ namespace DG.Tweening
 
         public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false)
         {
-            return new Tweener(target, duration, () =>
+            return Value(target, duration, endValue, () => target.position.y, y =>
             {
-                float from = target.position.y;
-                return t =>
-                {
-                    Vector3 p = target.position;
-                    p.y = Lerp(from, endValue, t);
-                    target.position = p;
-                };
+                Vector3 p = target.position;
+                p.y = y;
+                target.position = p;
             });
         }
 
@@ -101,29 +97,33 @@ namespace DG.Tweening
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
         {
-            return new Tweener(target, duration, () =>
+            return Value(target, duration, endValue, () => target.localPosition.x, x =>
             {
-                float from = target.localPosition.x;
-                return t =>
-                {
-                    Vector3 p = target.localPosition;
-                    p.x = Lerp(from, endValue, t);
-                    target.localPosition = p;
-                };
+                Vector3 p = target.localPosition;
+                p.x = x;
+                target.localPosition = p;
             });
         }
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
         {
+            return Value(target, duration, endValue, () => target.localPosition.y, y =>
+            {
+                Vector3 p = target.localPosition;
+                p.y = y;
+                target.localPosition = p;
+            });
+        }
+
+        /// <summary>
+        /// A tween of one float on the target: read when the tween begins, then set each frame.
+        /// </summary>
+        internal static Tweener Value(object target, float duration, float endValue, Func<float> get, Action<float> set)
+        {
             return new Tweener(target, duration, () =>
             {
-                float from = target.localPosition.y;
-                return t =>
-                {
-                    Vector3 p = target.localPosition;
-                    p.y = Lerp(from, endValue, t);
-                    target.localPosition = p;
-                };
+                float from = get();
+                return t => set(Lerp(from, endValue, t));
             });
         }
 
@@ -199,15 +199,11 @@ namespace DG.Tweening
     {
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
         {
-            return new Tweener(target, duration, () =>
+            return ShortcutExtensions.Value(target, duration, endValue, () => target.color.a, a =>
             {
-                float from = target.color.a;
-                return t =>
-                {
-                    Color c = target.color;
-                    c.a = ShortcutExtensions.Lerp(from, endValue, t);
-                    target.color = c;
-                };
+                Color c = target.color;
+                c.a = a;
+                target.color = c;
             });
         }
     }
@@ -216,15 +212,11 @@ namespace DG.Tweening
     {
         public static Tweener DOFade(this Image target, float endValue, float duration)
         {
-            return new Tweener(target, duration, () =>
+            return ShortcutExtensions.Value(target, duration, endValue, () => target.color.a, a =>
             {
-                float from = target.color.a;
-                return t =>
-                {
-                    Color c = target.color;
-                    c.a = ShortcutExtensions.Lerp(from, endValue, t);
-                    target.color = c;
-                };
+                Color c = target.color;
+                c.a = a;
+                target.color = c;
             });
         }
     }
