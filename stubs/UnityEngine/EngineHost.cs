@@ -31,8 +31,6 @@ namespace UnityEngine
         /// </summary>
         public static bool Verbose { get; set; }
 
-        public static bool SceneStarted { get { return World.sStarted; } }
-
         /// <summary>
         /// The scene's root objects in creation order (a copy).
         /// </summary>

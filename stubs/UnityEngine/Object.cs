@@ -31,7 +31,6 @@ namespace UnityEngine
             set { mName = value; }
         }
 
-        public int GetInstanceID() { return mInstanceId; }
         public override int GetHashCode() { return mInstanceId; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
         private static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.mDestroyed; }

@@ -23,11 +23,6 @@ namespace UnityEngine
         [System.NonSerialized]
         private float mTime;
 
-        public bool isPlaying
-        {
-            get { return mPlaying; }
-        }
-
         public bool isStopped
         {
             get { return !mPlaying; }

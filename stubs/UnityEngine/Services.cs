@@ -11,10 +11,8 @@ namespace UnityEngine
     public static class Time
     {
         private static double sTime;
-        private static double sUnscaledTime;
 
         public static float time { get { return (float)sTime; } }
-        public static float unscaledTime { get { return (float)sUnscaledTime; } }
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float fixedDeltaTime { get; set; }
@@ -31,7 +29,6 @@ namespace UnityEngine
             ++frameCount;
             unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
-            sUnscaledTime += dt;
             sTime += deltaTime;
         }
 
@@ -43,7 +40,6 @@ namespace UnityEngine
         internal static void Reset()
         {
             sTime = 0;
-            sUnscaledTime = 0;
             deltaTime = 0f;
             unscaledDeltaTime = 0f;
             fixedDeltaTime = 0.02f;
@@ -135,11 +131,6 @@ namespace UnityEngine
         public static void Log(object message) { Print("", message); }
         public static void LogWarning(object message) { Print("Warning: ", message); }
         public static void LogError(object message) { Print("Error: ", message); }
-        public static void LogFormat(string format, params object[] args) { Print("", string.Format(format, args)); }
-
-        public static void DrawLine(Vector3 start, Vector3 end)
-        {
-        }
 
         private static void Print(string prefix, object message)
         {
@@ -175,7 +166,6 @@ namespace UnityEngine
         }
 
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
-        public static bool isEditor { get { return false; } }
 
         public static void OpenURL(string url)
         {
@@ -251,7 +241,6 @@ namespace UnityEngine
     public sealed class CreateAssetMenuAttribute : Attribute
     {
         public string menuName { get; set; }
-        public string fileName { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]

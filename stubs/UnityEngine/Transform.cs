@@ -111,37 +111,11 @@ namespace UnityEngine
             return current;
         }
 
-        public int GetSiblingIndex()
-        {
-            return mParent != null ? mParent.mChildren.IndexOf(this) : World.sRoots.IndexOf(gameObject);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            MoveToEnd(true);
-        }
-
         public void SetAsLastSibling()
-        {
-            MoveToEnd(false);
-        }
-
-        private void MoveToEnd(bool first)
         {
             Transform parent = mParent;
             DetachRaw();
             AttachRaw(parent);
-            List<Transform> siblings = parent != null ? parent.mChildren : null;
-            if (first && siblings != null)
-            {
-                siblings.RemoveAt(siblings.Count - 1);
-                siblings.Insert(0, this);
-            }
-            else if (first && !gameObject.mIsAsset)
-            {
-                World.sRoots.RemoveAt(World.sRoots.Count - 1);
-                World.sRoots.Insert(0, gameObject);
-            }
         }
 
         public Vector3 position
