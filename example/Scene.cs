@@ -15,11 +15,6 @@ using Object = UnityEngine.Object;
 /// </summary>
 public static class Scene
 {
-    /// <summary>
-    /// One dunk animation per artifact slot (0..8), "dunk0" to "dunk8".
-    /// </summary>
-    private const int DunkCount = 9;
-
     public static void Build()
     {
         // GameManager comes first: its Awake registers and loads the saves the others read.
@@ -81,7 +76,9 @@ public static class Scene
         MainCharacter mc = character.AddComponent<MainCharacter>();
         mc.IdleAni = Names("idle", HighestSpeed() + 1);
         mc.ShootAni = new string[] { "shoot_auto", "shoot_tap" };
-        mc.DunkAni = Names("dunk", DunkCount);
+        // One dunk animation per artifact, "dunk0" onwards.
+        int dunkCount = Resources.Load<ArtifactConfig>("Config/ArtifactConfig").Record.Count;
+        mc.DunkAni = Names("dunk", dunkCount);
         mc.AutoTapAni = "autotap";
 
         GameObject effect = Node("EffectManager");
@@ -97,7 +94,7 @@ public static class Scene
 
         DunkPreview preview = Add<DunkPreview>("DunkPreview");
         preview.mSkeletonAnimation = Skeleton(Node("Skeleton", preview.gameObject), "Spine/Character");
-        preview.DunkAni = Names("dunk", DunkCount);
+        preview.DunkAni = Names("dunk", dunkCount);
     }
 
     private static void BuildActionMenu(GameObject canvas)

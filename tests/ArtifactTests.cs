@@ -17,7 +17,7 @@ public class ArtifactTests : World
     /// </summary>
     private static string Price(string screen)
     {
-        return Regex.Match(screen, Regex.Escape(Row) + @"8/PriceText: (\S+)\n").Groups[1].Value;
+        return Regex.Match(screen, Regex.Escape(Row) + @"6/PriceText: (\S+)\n").Groups[1].Value;
     }
 
     [Fact]
@@ -49,7 +49,7 @@ public class ArtifactTests : World
         }
         Assert.Equal("Free 1 2 4 10", prices);
         Assert.Equal(3, Data.GetCurrentMedal().ToLong());
-        Assert.Contains(Row + "8/UpgradeButton [button, disabled]", Play("show"));
+        Assert.Contains(Row + "6/UpgradeButton [button, disabled]", Play("show"));
 
         // Level 1 to 2 costs 50 diamonds, level 2 to 3 costs 100; short of it, nothing changes.
         Data.AddDiamond(130);
@@ -71,10 +71,10 @@ public class ArtifactTests : World
         Data.AddMedal(10);
         Data.AddDiamond(50);
 
-        string tab = Play("click ArtifactButton", "click " + Row + "8/UpgradeButton", "click " + Row + "2/UpgradeButton",
+        string tab = Play("click ArtifactButton", "click " + Row + "6/UpgradeButton", "click " + Row + "2/UpgradeButton",
             "click " + Row + "2/UpgradeButton", "show");
 
-        Assert.Contains(Row + "8/DescriptionText: Shoots faster when idle:\\n+1 speed per level\n", tab);
+        Assert.Contains(Row + "6/DescriptionText: Shoots faster when idle:\\n+1 speed per level\n", tab);
         Assert.Equal(speed + 1, character.GetSpeed());
         Assert.Contains(Row + "2/DescriptionText: Ball damage +15%\n", tab);
         Assert.Equal(1.15f, ArtifactManager.instance.mBonus[(int)ArtifactBonusType.BallDamageBonus] + 1, 3);

@@ -19,6 +19,7 @@ namespace DunkMaster
     /// <summary>
     /// Slots of ArtifactManager.mBonus (9 entries); an artifact's buff adds to its slot. The code
     /// reads some slots by number: 2 damage, 5 crit multiplier, 6 booster time, 8 idle speed.
+    /// Slots 4 and 7 are read by no line, so no artifact adds to them.
     /// Slots whose value is cast to int (crit multiplier, idle speed, and the gold multipliers
     /// cast to BigInteger) count only whole units.
     /// </summary>
@@ -28,10 +29,8 @@ namespace DunkMaster
         DiamondBasketChance = 1,
         BallDamageBonus = 2,
         OfflineGoldBonus = 3,
-        CritChanceBonus = 4,
         CritDamageBonus = 5,
         BoosterTimeBonus = 6,
-        LuckyBonus = 7,
         IdleSpeedBonus = 8,
     }
 
