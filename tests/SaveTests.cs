@@ -7,7 +7,7 @@ using DunkMaster;
 using UnityEngine;
 using Xunit;
 
-public class SaveTests : World
+public class SaveTests : SavedWorld
 {
     /// <summary>
     /// The purse, level and what the ball, booster and artifact tabs show.
@@ -62,6 +62,15 @@ public class SaveTests : World
         Assert.False(SoundManager.instance.MusicState);
         Assert.False(Singleton<GameData>.instance.IsEnableVibrate());
         Assert.Equal(before, Progress());
+    }
+
+    [Fact]
+    public void ASaveFromBeforeVipGetsItsFreeTry()
+    {
+        // The last entry of each booster array (VIP) is not in the save.
+        RestartAfter(() => EditSave("gamedata", ",[^,\\[\\]]*\\]", "]"));
+        Play("wait 1", "click ShopButton", "click TryTempButton");
+        Assert.True(Singleton<GameData>.instance.IsTryingForeverBooster(GameData.ForeverBoosterType.VIP));
     }
 
     private static string WithoutPlayTime(string json)

@@ -57,6 +57,21 @@ namespace DunkMaster
             else
             {
                 mData = JsonUtility.FromJson<GameDataSave>(data);
+                // Saves from before a booster type existed have shorter arrays: the new entries
+                // get no trial time and their free try.
+                int savedFreeTry = mData.FreeForeverBooster.Length;
+                if (mData.TryForeverBoosterTime.Length < (int)ForeverBoosterType.NUM)
+                {
+                    Array.Resize(ref mData.TryForeverBoosterTime, (int)ForeverBoosterType.NUM);
+                }
+                if (savedFreeTry < (int)ForeverBoosterType.NUM)
+                {
+                    Array.Resize(ref mData.FreeForeverBooster, (int)ForeverBoosterType.NUM);
+                    for (int i = savedFreeTry; i < mData.FreeForeverBooster.Length; ++i)
+                    {
+                        mData.FreeForeverBooster[i] = true;
+                    }
+                }
             }
         }
 
