@@ -76,6 +76,18 @@ public class BossTests : World
     }
 
     [Fact]
+    public void ALevelChangeAfterBackingOutOfTheBossCountsItsWavesAgain()
+    {
+        StartAtTheBoss(1);
+        Play("click EnterBoss", "wait 1", "click ExitBoss", "click PopupBossFail(Clone)/CloseButton");
+        Play("click SettingButton", "click CheatButton", "click NextLevelButton", "wait 1");
+
+        LevelManager.instance.OnEnemyDead(LevelManager.instance.GetTarget());
+        Play("wait 1");
+        Assert.Equal(0.1f, SingletonUI<ActionMenu>.instance.LevelProgressImage.fillAmount, 3);
+    }
+
+    [Fact]
     public void FromLevelTwoABossBringsOneFreeBooster()
     {
         StartAtTheBoss(2);

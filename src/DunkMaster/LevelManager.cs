@@ -335,6 +335,7 @@ namespace DunkMaster
         /// </summary>
         public void ChangeLevel(int _level)
         {
+            mRandomWave = false;
             mData.CurrentLevel = _level - 1;
             LevelUp();
             OnExitBoss();
