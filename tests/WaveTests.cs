@@ -78,6 +78,11 @@ public class WaveTests : World
         EnemyLogic basket = LevelManager.instance.GetTarget();
         AssertPays(5, Rewards(basket, 10));
 
+        // A fractional gold bonus counts: +50% of 5 is 7.
+        Singleton<ArtifactManager>.instance.mBonus[(int)ArtifactBonusType.BasketGoldBonus] = 0.5f;
+        AssertPays(7, Rewards(basket, 10));
+        Singleton<ArtifactManager>.instance.mBonus[(int)ArtifactBonusType.BasketGoldBonus] = 0f;
+
         Singleton<GameData>.instance.BuyForeverBooster(GameData.ForeverBoosterType.x2EnemyReward);
         AssertPays(10, Rewards(basket, 10));
 

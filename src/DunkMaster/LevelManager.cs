@@ -460,10 +460,9 @@ namespace DunkMaster
             }
             Singleton<AchievementManager>.instance.AchievementAdd(AchievementIndex.DefeatBasket, 1);
             // Gold is the base reward, doubled by the booster, then multiplied by 1 plus the
-            // artifact bonus. The bonus is cast to BigInteger, so any fraction is dropped: a bonus
-            // of 0.5 gives a multiplier of 1.
+            // artifact bonus: a bonus of 0.5 gives a multiplier of 1.5.
             BigInteger reward = _enemy.Reward * ((Singleton<GameData>.instance.IsBoughtForeverBooster(GameData.ForeverBoosterType.x2EnemyReward))?2:1);
-            reward *= (BigInteger)(1 + Singleton<ArtifactManager>.instance.mBonus[(int)ArtifactBonusType.BasketGoldBonus]);
+            reward *= 1 + Singleton<ArtifactManager>.instance.mBonus[(int)ArtifactBonusType.BasketGoldBonus];
             // The x2Reward booster multiplies it while active, and a Lucky roll (a percent) doubles it.
             reward *= (BigInteger)(SingletonMono<BoosterManager>.instance.IsBoosterActived(ActionBoosterType.x2Reward) ? SingletonMono<BoosterManager>.instance.BoosterModifier(ActionBoosterType.x2Reward) : 1);
             reward *= (Random.Range(0, 100) < SingletonMono<MainCharacter>.instance.GetLuckyChange()) ? 2 : 1;
