@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using AFramework;
 using DunkMaster;
 using SIS;
@@ -44,13 +46,25 @@ public class ShopTests : World
         Play("click com.diamond1/BuyButton");
         Assert.Equal(110, Data.GetCurrentDiamond().ToLong());
 
-        // The chest PopupSuggestIAP offers pays diamonds and level-scaled gold, and closes it.
+        // The chest from its own row, with no popup open, pays without a fault.
+        StringWriter errors = new StringWriter();
+        TextWriter stderr = Console.Error;
+        Console.SetError(errors);
+        Play("click com.chest/BuyButton");
+        Console.SetError(stderr);
+        Assert.Equal("", errors.ToString());
+        Assert.Equal(310, Data.GetCurrentDiamond().ToLong());
+
+        // The chest PopupSuggestIAP offers, over another popup, pays diamonds and level-scaled
+        // gold, and closes it.
         long gold = (Data.GetCurrentGold() + 100 * LevelManager.instance.GetCurrentLevelConfig().EnemyReward).ToLong();
+        PopupManager.instance.Push("PopupOK", "", "");
         PopupManager.instance.Push("PopupSuggestIAP", null);
         string chest = Play("click PopupSuggestIAP(Clone)/BuyButton", "show");
-        Assert.Equal(310, Data.GetCurrentDiamond().ToLong());
+        Assert.Equal(510, Data.GetCurrentDiamond().ToLong());
         Assert.Equal(gold, Data.GetCurrentGold().ToLong());
         Assert.DoesNotContain("PopupSuggestIAP", chest);
+        Play("click PopupOK(Clone)/OKButton");
 
         string restore = Play("click restore/BuyButton", "show");
         Assert.Contains("PopupOK(Clone)/MessageText: All item has been restored!", restore);

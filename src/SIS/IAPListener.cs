@@ -72,10 +72,12 @@ namespace SIS
                     else
                     {
                         shopTabContent.PurchaseSuccess();
-                        if (id == "com.chest" && SingletonMono<PopupManager>.instance.transform.GetChild(0))
+                        // The chest suggestion, when it is open, shows the reward and closes.
+                        PopupSuggestIAP suggestPopup = SingletonMono<PopupManager>.instance.GetComponentInChildren<PopupSuggestIAP>();
+                        if (id == "com.chest" && suggestPopup)
                         {
-                            MainMenu.instance.AddRewardUIEffect(true, SingletonMono<PopupManager>.instance.transform.GetChild(0).position, null);
-                            SingletonMono<PopupManager>.instance.transform.GetChild(0).GetComponent<PopupSuggestIAP>().Pop();
+                            MainMenu.instance.AddRewardUIEffect(true, suggestPopup.transform.position, null);
+                            suggestPopup.Pop();
                         }
                     }
                 }
@@ -131,8 +133,12 @@ namespace SIS
                                 break;
                             case ShopItemRewardType.Diamond:
                                 Singleton<GameData>.instance.AddDiamond(reward.RewardAmount);
-                                MainMenu.instance.AddRewardUIEffect(true, SingletonMono<PopupManager>.instance.transform.GetChild(0).position, null);
-                                SingletonMono<PopupManager>.instance.transform.GetChild(0).GetComponent<PopupSuggestIAP>().Pop();
+                                PopupSuggestIAP suggestPopup = SingletonMono<PopupManager>.instance.GetComponentInChildren<PopupSuggestIAP>();
+                                if (suggestPopup)
+                                {
+                                    MainMenu.instance.AddRewardUIEffect(true, suggestPopup.transform.position, null);
+                                    suggestPopup.Pop();
+                                }
                                 break;
                             default:
                                 Debug.LogError("Unhandle shop reward");
