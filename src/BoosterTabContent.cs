@@ -166,4 +166,9 @@ public class BoosterTabContent : UIBehaviour
 
         UpgradeButton.image.material = UpgradeButton.interactable ? null : SingletonUI<MainMenu>.instance.UIGrayScaleMaterial;
     }
+
+    private void OnDestroy()
+    {
+        Singleton<GameData>.instance.EventOnDiamondChange -= OnDiamondChange;
+    }
 }

@@ -102,5 +102,11 @@ namespace DunkMaster
                 UpgradeButton.image.material = UpgradeButton.interactable ? null : SingletonUI<MainMenu>.instance.UIGrayScaleMaterial;
             }
         }
+
+        private void OnDestroy()
+        {
+            Singleton<GameData>.instance.EventOnArtifactCurrencyChange -= OnMedalChange;
+            Singleton<GameData>.instance.EventOnDiamondChange -= OnMedalChange;
+        }
     }
 }

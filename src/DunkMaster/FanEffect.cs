@@ -19,6 +19,11 @@ namespace DunkMaster
             enabled = false;
         }
 
+        private void OnDestroy()
+        {
+            AFramework.SingletonMono<GameManager>.instance.EventOnRageChanged -= OnRageChanged;
+        }
+
         private void Update()
         {
             mNextEffect -= Time.deltaTime;
