@@ -75,11 +75,11 @@ namespace DunkMaster
                 mBoosterTime[(ActionBoosterType)i] = 0f;
             }
             // Stored x2Reward items are spent at startup, so their time stacks into an active
-            // timer. Each use lowers the remaining count, which ends the loop about halfway
-            // through, leaving some items stored.
-            if (GetBoosterRemain(ActionBoosterType.x2Reward) > 0)
+            // timer. The count is read once, since each use lowers it.
+            int storedX2Reward = GetBoosterRemain(ActionBoosterType.x2Reward);
+            if (storedX2Reward > 0)
             {
-                for (int i = 0; i < GetBoosterRemain(ActionBoosterType.x2Reward); ++i)
+                for (int i = 0; i < storedX2Reward; ++i)
                 {
                     UseBooster(ActionBoosterType.x2Reward);
                 }
