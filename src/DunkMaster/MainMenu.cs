@@ -138,6 +138,7 @@ namespace DunkMaster
 			if(index == mCurrentTab && index != TabIndex.None)
 			{
 				SelectTab(TabIndex.None);
+				return;
 			}
 			else
 			{
@@ -182,11 +183,15 @@ namespace DunkMaster
             {
                 int next = BallSkinManager.instance.GetUnlockNum();
                 // next is the first ball not yet unlocked; the badge shows when it is still at
-                // level 0 and current gold covers its upgrade price.
+                // level 0 and current gold covers its upgrade price, and is hidden otherwise.
                 if (next < BallSkinManager.instance.GetMaxBall() &&
                     BallSkinManager.instance.GetBallLevel(next) == 0)
                 {
                     BallButton.NewIcon.gameObject.SetActive(GameData.instance.GetCurrentGold() >= BallSkinManager.instance.GetBallUpgradePrice(next));
+                }
+                else
+                {
+                    BallButton.NewIcon.gameObject.SetActive(false);
                 }
             }
         }
