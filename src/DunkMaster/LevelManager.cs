@@ -369,10 +369,10 @@ namespace DunkMaster
 
             if (mData.CurrentLevel > 1)
             {
-                // Set on every level change, so HighestLevel can go down after a Prestige or
-                // ChangeLevel.
-                mData.HighestLevel = mData.CurrentLevel;
-                SingletonMono<PopupManager>.instance.Push("PopupReachLevel", mData.HighestLevel);
+                // HighestLevel keeps the highest level reached, also after a Prestige or a
+                // ChangeLevel to a lower one.
+                mData.HighestLevel = Mathf.Max(mData.HighestLevel, mData.CurrentLevel);
+                SingletonMono<PopupManager>.instance.Push("PopupReachLevel", mData.CurrentLevel);
             }
             OnMapChange();
             Singleton<AchievementManager>.instance.AchievementSet(AchievementIndex.ReachLevel, mData.CurrentLevel);
