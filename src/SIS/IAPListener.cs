@@ -72,12 +72,9 @@ namespace SIS
                     else
                     {
                         shopTabContent.PurchaseSuccess();
-                        // The chest suggestion, when it is open, shows the reward and closes.
-                        PopupSuggestIAP suggestPopup = SingletonMono<PopupManager>.instance.GetComponentInChildren<PopupSuggestIAP>();
-                        if (id == "com.chest" && suggestPopup)
+                        if (id == "com.chest")
                         {
-                            MainMenu.instance.AddRewardUIEffect(true, suggestPopup.transform.position, null);
-                            suggestPopup.Pop();
+                            CloseSuggestPopup();
                         }
                     }
                 }
@@ -112,6 +109,17 @@ namespace SIS
 
         }
 
+        // The chest suggestion, when it is open, shows the reward and closes.
+        void CloseSuggestPopup()
+        {
+            PopupSuggestIAP suggestPopup = SingletonMono<PopupManager>.instance.GetComponentInChildren<PopupSuggestIAP>();
+            if (suggestPopup)
+            {
+                MainMenu.instance.AddRewardUIEffect(true, suggestPopup.transform.position, null);
+                suggestPopup.Pop();
+            }
+        }
+
         void HandleBuyCustomItem(string id)
         {
             switch (id)
@@ -133,12 +141,7 @@ namespace SIS
                                 break;
                             case ShopItemRewardType.Diamond:
                                 Singleton<GameData>.instance.AddDiamond(reward.RewardAmount);
-                                PopupSuggestIAP suggestPopup = SingletonMono<PopupManager>.instance.GetComponentInChildren<PopupSuggestIAP>();
-                                if (suggestPopup)
-                                {
-                                    MainMenu.instance.AddRewardUIEffect(true, suggestPopup.transform.position, null);
-                                    suggestPopup.Pop();
-                                }
+                                CloseSuggestPopup();
                                 break;
                             default:
                                 Debug.LogError("Unhandle shop reward");
