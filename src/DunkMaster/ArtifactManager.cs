@@ -20,7 +20,7 @@ namespace DunkMaster
 
         private ArtifactSaveData mData;
         /// <summary>
-        /// Summed bonus per ArtifactBuffType, indexed by the enum's int value, so every buff type
+        /// Summed bonus per ArtifactBonusType, indexed by the enum's int value, so every buff type
         /// must stay below 9. Rebuilt from scratch by UpdateArtifactValue.
         /// </summary>
         public float[] mBonus = new float[9];
