@@ -84,7 +84,7 @@ namespace DunkMaster
         /// Round-robin over unlocked balls rather than random. The first call after Init returns
         /// ball 1 if it is unlocked, otherwise ball 0.
         /// </summary>
-        public BallSkinData GetRandomMcBall()
+        public BallSkinData GetNextMcBall()
         {
             mCurrentBallIndex++;
             mCurrentBallIndex %= mData.McBallUpgradeLevel.Count;
@@ -167,7 +167,7 @@ namespace DunkMaster
                 data.CurrentDamage = CalculateBallDamage(i, _ballLevel);
                 data.CurrentPrice = CalculateBallPrice(i, _ballLevel + 1);
             }
-            SingletonMono<MainCharacter>.instance.ChageBallData(GetRandomMcBall());
+            SingletonMono<MainCharacter>.instance.ChageBallData(GetNextMcBall());
             
             SingletonUI<MainMenu>.instance.BallTab.InitUI();
             mInited = true;

@@ -28,7 +28,7 @@ namespace DunkMaster
             public int SpeedLv = 1;
         }
 
-        private int LuckyChange;
+        private int LuckyChance;
         private int LuckyUpgradePrice;
 
         private int CritChance;
@@ -134,7 +134,7 @@ namespace DunkMaster
 
         public int GetLuckyChange()
         {
-            return LuckyChange;
+            return LuckyChance;
         }
         
         public int GetLuckyUpgradePrice()
@@ -165,7 +165,7 @@ namespace DunkMaster
             {
                 // Price is captured before it is raised, so the player pays the old price.
                 int upgradePrice = LuckyUpgradePrice;
-                LuckyChange += Config.LuckyIncrementPerLv;
+                LuckyChance += Config.LuckyIncrementPerLv;
                 LuckyUpgradePrice += 10;
                 mData.LuckyLv++;
                 Singleton<GameData>.instance.UseDiamond(upgradePrice);
@@ -378,13 +378,13 @@ namespace DunkMaster
             
             if (mData.LuckyLv == 1)
             {   
-                LuckyChange = Config.BaseLucky;
+                LuckyChance = Config.BaseLucky;
                 LuckyUpgradePrice = Config.BaseUpgradeLuckyPrice;
             }
             else
             {
                 LuckyUpgradePrice = Config.BaseUpgradeLuckyPrice + 10 * (mData.LuckyLv - 1);
-                LuckyChange = Config.BaseLucky + Config.LuckyIncrementPerLv * (mData.LuckyLv - 1);
+                LuckyChance = Config.BaseLucky + Config.LuckyIncrementPerLv * (mData.LuckyLv - 1);
             }
 
 
@@ -696,9 +696,9 @@ namespace DunkMaster
                     Ball ball = SpawnBallObject(new Vector3(-1.7f * LevelManager.instance.CurrentDirection, 1.6f, 0));
                     ball.DamageHolder = GetDamage(false);
                     
-                    // After each throw the next ball skin is picked at random, so damage and
-                    // sprite change per shot.
-                    ChageBallData(SingletonMono<BallSkinManager>.instance.GetRandomMcBall());
+                    // After each throw the next unlocked ball skin is taken in turn, so damage
+                    // and sprite change per shot.
+                    ChageBallData(SingletonMono<BallSkinManager>.instance.GetNextMcBall());
 
                     // The shot is released, so taps may now restart the shoot immediately.
                     mCanSkip = true;
@@ -733,7 +733,7 @@ namespace DunkMaster
                     Ball ball = SpawnBallObject(new Vector3(-1.7f * LevelManager.instance.CurrentDirection, 1.6f, 0), false);
                     // Auto-tap shots always crit.
                     ball.DamageHolder = GetDamage(true);
-                    ChageBallData(SingletonMono<BallSkinManager>.instance.GetRandomMcBall());
+                    ChageBallData(SingletonMono<BallSkinManager>.instance.GetNextMcBall());
                 }
             };
         }
@@ -741,7 +741,7 @@ namespace DunkMaster
         public bool OnDunkSkill { get; private set;}
         bool mForceShoot = false;
 
-        public void OnChanceBallSkin(Sprite ballSprite)
+        public void OnChangeBallSkin(Sprite ballSprite)
         {
             Skin combinedSkin = null;
 
@@ -794,7 +794,7 @@ namespace DunkMaster
         {
             mBallSkinData = _newData;
 
-            OnChanceBallSkin(SingletonMono<BallSkinManager>.instance.GetMcBallSprite(mBallSkinData.BallIndex));
+            OnChangeBallSkin(SingletonMono<BallSkinManager>.instance.GetMcBallSprite(mBallSkinData.BallIndex));
             
         }
         #endregion
