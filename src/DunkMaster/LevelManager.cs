@@ -266,9 +266,8 @@ namespace DunkMaster
                 }
                 else
                 {
-                    // The bar fills by wave: wave 3 gives 0.3 and wave 10 gives 1.0. The divisor
-                    // is written as 10 and must stay equal to WavePerLevel.
-                    SingletonUI<ActionMenu>.instance.LevelProgressImage.fillAmount = (mData.CurrentWave == 0)? 0 : (mData.CurrentWave / 10.0f);
+                    // The bar fills by wave: wave 3 gives 0.3 and wave 10 gives 1.0.
+                    SingletonUI<ActionMenu>.instance.LevelProgressImage.fillAmount = (mData.CurrentWave == 0)? 0 : (mData.CurrentWave / (float)WavePerLevel);
 
                     if (mData.CurrentWave == 0)
                     {
