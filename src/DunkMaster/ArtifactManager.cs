@@ -261,8 +261,9 @@ namespace DunkMaster
         
         public void CheckNotify()
         {
-            // No notify icon before tutorial 2 is done, or while the artifact tab is already open.
-            if (!AFramework.SingletonMono<AFramework.TutorialManager>.instance.IsCompleteTutorial(2))
+            // No notify icon before the dunk skill tutorial is done, or while the artifact tab is
+            // already open.
+            if (!AFramework.SingletonMono<AFramework.TutorialManager>.instance.IsCompleteTutorial((int)TutorialType.DunkSkill))
             {
                 return;
             }

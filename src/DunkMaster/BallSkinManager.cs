@@ -223,11 +223,11 @@ namespace DunkMaster
 
         private void Update()
         {
-            // Starts tutorial 1 once gold can pay the first ball's price, as long as no tutorial
-            // is running.
-            if (!TutorialManager.instance.OnTutorial && !TutorialManager.instance.IsCompleteTutorial(1) && Singleton<GameData>.instance.GetCurrentGold() >= McBallConfig.Record[0].GetPrice())
+            // Starts the ball upgrade tutorial once gold can pay the first ball's price, as long
+            // as no tutorial is running.
+            if (!TutorialManager.instance.OnTutorial && !TutorialManager.instance.IsCompleteTutorial((int)TutorialType.UpgradeBall) && Singleton<GameData>.instance.GetCurrentGold() >= McBallConfig.Record[0].GetPrice())
             {
-                SingletonMono<TutorialManager>.instance.TriggerTutorial(1);
+                SingletonMono<TutorialManager>.instance.TriggerTutorial((int)TutorialType.UpgradeBall);
             }
         }
     }

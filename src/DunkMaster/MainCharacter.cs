@@ -98,13 +98,13 @@ namespace DunkMaster
 
 
         /// <summary>
-        /// Base damage comes from the current ball skin, scaled by artifact bonus slot 2. The x2
+        /// Base damage comes from the current ball skin, scaled by the ball damage bonus. The x2
         /// boosters stack on Mutil, not on DamageValue, so two active boosters give 4x.
         /// </summary>
         public Damage GetDamage(bool forceCrit = false)
         {
             Damage ret = new Damage();
-             ret.DamageValue = GetCurrentDamage() * (1 + ArtifactManager.instance.mBonus[2]);
+             ret.DamageValue = GetCurrentDamage() * (1 + ArtifactManager.instance.mBonus[(int)ArtifactBonusType.BallDamageBonus]);
             
             if (Singleton<GameData>.instance.IsBoughtForeverBooster(GameData.ForeverBoosterType.x2Damage))
                 ret.Mutil *= 2;
@@ -203,12 +203,12 @@ namespace DunkMaster
         {
             // The artifact bonus is truncated to int before scaling. A bonus of 0.5 adds nothing,
             // while 1.0 doubles the multiplier.
-            return CritDamageMin * (1 + (int)ArtifactManager.instance.mBonus[5]);
+            return CritDamageMin * (1 + (int)ArtifactManager.instance.mBonus[(int)ArtifactBonusType.CritDamageBonus]);
         }
 
         public int GetCritMax()
         {
-            return CritDamageMax * (1 + (int)ArtifactManager.instance.mBonus[5]);
+            return CritDamageMax * (1 + (int)ArtifactManager.instance.mBonus[(int)ArtifactBonusType.CritDamageBonus]);
         }
 
         public int GetCritMaxLv()
@@ -283,9 +283,9 @@ namespace DunkMaster
 
         public int GetSpeed()
         {
-            // The result indexes IdleAni, so artifact slot 8 plus the upgraded speed must stay
-            // within IdleAni's length.
-            return Speed + (int)ArtifactManager.instance.mBonus[8];
+            // The result indexes IdleAni, so the artifact idle speed bonus plus the upgraded speed
+            // must stay within IdleAni's length.
+            return Speed + (int)ArtifactManager.instance.mBonus[(int)ArtifactBonusType.IdleSpeedBonus];
         }
         
         public int GetSpeedUpgradePrice()
@@ -427,13 +427,14 @@ namespace DunkMaster
 
             EnemyLogic target = SingletonMono<LevelManager>.instance.GetTarget();
             // A target that cannot be targeted and has no fatality yet is waiting for a finishing
-            // dunk. The first time, it defers to tutorial 2 once tutorial 3 is done.
+            // dunk. The first time, it defers to the dunk skill tutorial once the swipe tutorial
+            // is done.
             if(target != null && target.CanTarget == false && target.IsDoneFatality == false)
             {
                 if(!SingletonMono<TutorialManager>.instance.OnTutorial
-                    && SingletonMono<TutorialManager>.instance.IsCompleteTutorial(3)
-                    && !SingletonMono<TutorialManager>.instance.IsCompleteTutorial(2))
-                    SingletonMono<TutorialManager>.instance.TriggerTutorial(2);
+                    && SingletonMono<TutorialManager>.instance.IsCompleteTutorial((int)TutorialType.SwipeTutorial)
+                    && !SingletonMono<TutorialManager>.instance.IsCompleteTutorial((int)TutorialType.DunkSkill))
+                    SingletonMono<TutorialManager>.instance.TriggerTutorial((int)TutorialType.DunkSkill);
                 else if(!SingletonMono<TutorialManager>.instance.OnTutorial)
                 {
                     ForcePlayFatality();
@@ -620,7 +621,7 @@ namespace DunkMaster
                 else if(System.Array.Exists<string>(IdleAni, x => entry.animation.name == x))
                 {
 
-                    if(!SingletonMono<GameManager>.instance.IsPauseAction && SingletonMono<TutorialManager>.instance.IsCompleteTutorial(0) && LevelManager.instance.GetTarget() != null && LevelManager.instance.GetTarget().CanTarget)
+                    if(!SingletonMono<GameManager>.instance.IsPauseAction && SingletonMono<TutorialManager>.instance.IsCompleteTutorial((int)TutorialType.ShootTutorial) && LevelManager.instance.GetTarget() != null && LevelManager.instance.GetTarget().CanTarget)
                         mSkeletonAnimation.state.SetAnimation(0, ShootAni[0], false);
                     else
                         mSkeletonAnimation.state.SetAnimation(0, IdleAni[GetSpeed()], false);
@@ -802,8 +803,9 @@ namespace DunkMaster
         #region Tutorial
         public void ForcePlayFatality()
         {
-            // Before tutorial 2 is done, the fatality is applied with no dunk animation.
-            if(!TutorialManager.instance.IsCompleteTutorial(2))
+            // Before the dunk skill tutorial is done, the fatality is applied with no dunk
+            // animation.
+            if(!TutorialManager.instance.IsCompleteTutorial((int)TutorialType.DunkSkill))
             {
                 EnemyLogic enemy = LevelManager.instance.GetTarget();
                 if(enemy != null && enemy.CanTarget == false && enemy.IsDoneFatality == false)
@@ -831,7 +833,7 @@ namespace DunkMaster
         
         public void CheckNotify()
         {
-            if (!TutorialManager.instance.IsCompleteTutorial(3))
+            if (!TutorialManager.instance.IsCompleteTutorial((int)TutorialType.SwipeTutorial))
             {
                 return;
             }
