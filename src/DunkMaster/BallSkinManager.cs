@@ -189,9 +189,7 @@ namespace DunkMaster
             Parser.AddConst("BaseCost", () => { return McBallConfig.Record[ballId].BaseCost; });
             Parser.AddConst("Level", () => { return new BigInteger(ballLevel); });
             
-            string _result = (McBallConfig.Record[ballId].UpgradeCostFormular);
-            
-            return Parser.EvaluateExpression(_result).Value;
+            return Parser.EvaluateExpression(McBallConfig.Record[ballId].UpgradeCostFormular).Value;
         }
 
         public int GetTotalLv()

@@ -147,8 +147,7 @@ namespace DunkMaster
                 return;
             }
             
-            float deltaTime = Time.deltaTime;
-            mCurrentRoundTime += deltaTime;
+            mCurrentRoundTime += Time.deltaTime;
             // The tint eases toward the target each frame. At 60 fps the step is about 4/60, so a
             // drop from 1.0 to 0.7 is mostly done within about a second. Only RGB is scaled, and
             // alpha stays at 1.
@@ -248,8 +247,7 @@ namespace DunkMaster
                 // The cloth on the new hoop gets the cached ball colliders so the ball can push
                 // the net. This assumes the prefab has a Cloth child.
                 mCurrentCloth = enemy.GetComponentInChildren<Cloth>();
-                var defaultColliders = Ball.sClothColliderCache;
-                ClothSphereColliderPair[] clothCollider = new ClothSphereColliderPair[defaultColliders.Length];
+                ClothSphereColliderPair[] clothCollider = new ClothSphereColliderPair[Ball.sClothColliderCache.Length];
                 int ci = 0;
                 for (int i = 0; i < Ball.sClothColliderCache.Length; i++)
                 {

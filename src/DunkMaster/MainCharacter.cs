@@ -757,8 +757,7 @@ namespace DunkMaster
             {
                 
  
-                var skeletonData = skel.Data;
-                Skin oriSkin = skeletonData.FindSkin("default");
+                Skin oriSkin = skel.Data.FindSkin("default");
                 combinedSkin = new Skin(ballSprite.name);
 
                 int slotIndex = skel.FindSlotIndex("Bong");
