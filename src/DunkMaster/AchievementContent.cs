@@ -71,7 +71,7 @@ namespace DunkMaster
                 long requirement = 0;
                 // Reads Requirement[MaxLevel - 2], so this assumes at least two levels.
                 if (currentLevel > 0) requirement = Config.Requirement[Config.MaxLevel - 2];
-                ProgressImage.fillAmount = (float)(data.CurrentPoint - requirement) / (float)(Config.Requirement[Config.MaxLevel - 1] - requirement);
+                ProgressImage.fillAmount = (float)(data.CurrentPoint - requirement) / (Config.Requirement[Config.MaxLevel - 1] - requirement);
                 RewardText.text = string.Format("{0}", Config.Reward[data.ClaimedLevel].Amount);
             }
             else
@@ -82,7 +82,7 @@ namespace DunkMaster
                 if (currentLevel > 0) requirement = Config.Requirement[currentLevel - 1];
                 // Fill covers only the current step; e.g. requirements {10, 50}, 30 points at
                 // level 1 gives (30-10)/(50-10) = 0.5.
-                ProgressImage.fillAmount = (float)(data.CurrentPoint - requirement) / (float)(Config.Requirement[currentLevel] - requirement);
+                ProgressImage.fillAmount = (float)(data.CurrentPoint - requirement) / (Config.Requirement[currentLevel] - requirement);
                 // The reward shown is the next unclaimed level, not the highest reached.
                 RewardText.text = string.Format("{0}", Config.Reward[data.ClaimedLevel].Amount);
             }

@@ -21,7 +21,7 @@ namespace DunkMaster
 
         public void InitUI()
         {
-            float f = (float)Screen.width / (float)Screen.height;
+            float f = (float)Screen.width / Screen.height;
             Vector2 v = GetComponent<RectTransform>().sizeDelta;
             // Same 9:16-relative height rule as the ball tab: 900 at 0.5625 aspect.
             v.y = 0.5625f / f * 900;

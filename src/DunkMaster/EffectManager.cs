@@ -32,7 +32,7 @@ namespace DunkMaster
             }
             // Rage below Medium plays "1", below Ultra plays "2", and anything higher plays "3".
             // This relies on the RageType enum order.
-            mSkeletonAnimation.state.SetAnimation(0, ((int)_rage < (int)RageType.Medium) ? "1" : ((int)_rage < (int)RageType.Ultra) ? "2" : "3", true);
+            mSkeletonAnimation.state.SetAnimation(0, (_rage < RageType.Medium) ? "1" : (_rage < RageType.Ultra) ? "2" : "3", true);
         }
 
     }

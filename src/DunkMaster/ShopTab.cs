@@ -26,7 +26,7 @@ namespace DunkMaster
 		{
 			// width here is the aspect ratio; the height scales 900 by 0.5625 (9:16) over it, e.g.
 			// 900 at 9:16 and 675 at 3:4.
-			float width = (float)Screen.width / (float)Screen.height;
+			float width = (float)Screen.width / Screen.height;
 			var size = GetComponent<RectTransform>().sizeDelta;
 			size.y = 0.5625f / width * 900f;
 			GetComponent<RectTransform>().sizeDelta = size;
