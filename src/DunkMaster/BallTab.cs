@@ -20,11 +20,11 @@ namespace DunkMaster
 
         public void InitUI()
         {
-            float f = (float)Screen.width / Screen.height;
+            float aspect = (float)Screen.width / Screen.height;
             Vector2 v = GetComponent<RectTransform>().sizeDelta;
             // Scales the panel height against a 9:16 reference aspect (0.5625). At 1080x1920 the
             // height is 900; on a wider 3:4 screen it is 0.5625 / 0.75 * 900 = 675.
-            v.y = 0.5625f / f * 900;
+            v.y = 0.5625f / aspect * 900;
             GetComponent<RectTransform>().sizeDelta = v;
             Singleton<GameData>.instance.EventOnGoldChange += UpdateUI;
             SingletonMono<BallSkinManager>.instance.EventOnBallUpdated += UpdateUI;

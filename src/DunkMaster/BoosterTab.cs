@@ -21,10 +21,10 @@ namespace DunkMaster
 
         public void InitUI()
         {
-            float f = (float)Screen.width / Screen.height;
+            float aspect = (float)Screen.width / Screen.height;
             Vector2 v = GetComponent<RectTransform>().sizeDelta;
             // Same 9:16-relative height rule as the ball tab: 900 at 0.5625 aspect.
-            v.y = 0.5625f / f * 900;
+            v.y = 0.5625f / aspect * 900;
             GetComponent<RectTransform>().sizeDelta = v;
 
             CloseButton.onClick.AddListener(() =>

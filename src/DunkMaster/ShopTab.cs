@@ -24,11 +24,11 @@ namespace DunkMaster
 
 		public void InitUI()
 		{
-			// width here is the aspect ratio; the height scales 900 by 0.5625 (9:16) over it, e.g.
+			// The height scales 900 by 0.5625 (9:16) over the aspect ratio, e.g.
 			// 900 at 9:16 and 675 at 3:4.
-			float width = (float)Screen.width / Screen.height;
+			float aspect = (float)Screen.width / Screen.height;
 			var size = GetComponent<RectTransform>().sizeDelta;
-			size.y = 0.5625f / width * 900f;
+			size.y = 0.5625f / aspect * 900f;
 			GetComponent<RectTransform>().sizeDelta = size;
 
             GameData.instance.EventOnDiamondChange			+= UpdateUI;
@@ -93,11 +93,11 @@ namespace DunkMaster
 					
 					// Matches a shop config entry by id equal to the product id; "restore" gets
 					// the restore button instead, and other unmatched ids stay uninitialised.
-					ShopItemConfig config_ = config.Data.Find((ShopItemConfig config__) => { return config__.Id == iapItem.productId; });
+					ShopItemConfig itemConfig = config.Data.Find((ShopItemConfig entry) => { return entry.Id == iapItem.productId; });
 
-					if(config_ != null)
+					if(itemConfig != null)
 					{
-						itemContent.Init(config_);
+						itemContent.Init(itemConfig);
 					}
 					else if(iapItem.productId == "restore")
 					{
