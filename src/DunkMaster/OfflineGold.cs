@@ -55,14 +55,13 @@ namespace DunkMaster
             
             // Parsed with the culture's default format, matching the ToString used when it was
             // written. The time is converted to whole minutes, and at least 3 minutes are needed.
-            DateTime currentDate = DateTime.Parse(mData.OfflineGoldDate);
-            int diffTime = (int)(DateTime.UtcNow - currentDate).TotalSeconds;
+            DateTime offlineDate = DateTime.Parse(mData.OfflineGoldDate);
+            int diffTime = (int)(DateTime.UtcNow - offlineDate).TotalSeconds;
             diffTime /= 60;
             if (diffTime >= 3)
             {
-                // The argument passed is minutes, despite the parameter name. Any positive claim
-                // is raised to at least 50 gold, and the timestamp is reset only after the popup
-                // is pushed.
+                // Any positive claim is raised to at least 50 gold, and the timestamp is reset
+                // only after the popup is pushed.
                 OfflineGoldValue = GetOfflineGoldNumber(diffTime);
                 if (OfflineGoldValue < 50)
                 {
@@ -86,9 +85,9 @@ namespace DunkMaster
         /// Amount = minutes × EnemyReward ÷ level × (1 + bonus), capped at 10 × EnemyReward. For 30
         /// minutes at level 3 with a reward of 100: 30 × 100 / 3 = 1000, capped to 1000.
         /// </summary>
-        public static BigInteger GetOfflineGoldNumber(int seconds)
+        public static BigInteger GetOfflineGoldNumber(int minutes)
         {
-            BigInteger result = (seconds) *
+            BigInteger result = (minutes) *
                                 SingletonMono<LevelManager>.instance.GetCurrentLevelConfig().EnemyReward /
                                 SingletonMono<LevelManager>.instance.GetCurrentLv()
                                   * (BigInteger)(1 + Singleton<ArtifactManager>.instance.mBonus[(int)ArtifactBonusType.OfflineGoldBonus]);
