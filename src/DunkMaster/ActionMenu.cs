@@ -48,9 +48,9 @@ namespace DunkMaster
 
             // Park both banners off screen (text left at -1000, level right at +1000) so nothing
             // shows until an effect slides them in.
-            var kpos1 = TextImage.transform.localPosition;
-            kpos1.x = -1000f;
-            TextImage.transform.localPosition = kpos1;
+            var pos1 = TextImage.transform.localPosition;
+            pos1.x = -1000f;
+            TextImage.transform.localPosition = pos1;
             var pos2 = LevelImage.transform.localPosition;
             pos2.x = 1000;
             LevelImage.transform.localPosition = pos2;

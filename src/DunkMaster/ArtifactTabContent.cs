@@ -55,9 +55,9 @@ namespace DunkMaster
             UpdateUI();
             // Both currencies are watched because the button checks medals while locked and
             // diamonds once unlocked.
-            Singleton<GameData>.instance.EventOnArtifactCurrencyChange += OnMedalChange;
-            Singleton<GameData>.instance.EventOnDiamondChange += OnMedalChange;
-            OnMedalChange();
+            Singleton<GameData>.instance.EventOnArtifactCurrencyChange += OnCurrencyChange;
+            Singleton<GameData>.instance.EventOnDiamondChange += OnCurrencyChange;
+            OnCurrencyChange();
         }
 
         public void UpdateUI()
@@ -86,10 +86,10 @@ namespace DunkMaster
 
             // Re-evaluates interactability after a level change, because the currency being
             // checked switches once the artifact is unlocked.
-            OnMedalChange();
+            OnCurrencyChange();
         }
 
-        private void OnMedalChange()
+        private void OnCurrencyChange()
         {
             if (Singleton<ArtifactManager>.instance.GetArtifactLv(Index) > 0)
             {
@@ -105,8 +105,8 @@ namespace DunkMaster
 
         private void OnDestroy()
         {
-            Singleton<GameData>.instance.EventOnArtifactCurrencyChange -= OnMedalChange;
-            Singleton<GameData>.instance.EventOnDiamondChange -= OnMedalChange;
+            Singleton<GameData>.instance.EventOnArtifactCurrencyChange -= OnCurrencyChange;
+            Singleton<GameData>.instance.EventOnDiamondChange -= OnCurrencyChange;
         }
     }
 }

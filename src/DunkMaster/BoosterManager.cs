@@ -97,14 +97,14 @@ namespace DunkMaster
             }
 
 
-            float _dpsTime = Time.deltaTime;
+            float deltaTime = Time.deltaTime;
             
             for (int i = 0; i < BoosterTypeCount; ++i) {
                 if (mBoosterTime[(ActionBoosterType)i] > 0)
                 {
                     // Can go slightly below zero. IsBoosterActived treats anything at or below 0
                     // as inactive.
-                    mBoosterTime[(ActionBoosterType)i] -= _dpsTime;
+                    mBoosterTime[(ActionBoosterType)i] -= deltaTime;
                 }
             }
         }
