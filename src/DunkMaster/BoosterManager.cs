@@ -183,9 +183,9 @@ namespace DunkMaster
                     break;
             }
 
-            // Artifact bonus slot 6 extends booster duration: a bonus of 0.5 turns 120 s into 180
-            // s.
-            _add *= (1 + AFramework.Singleton<ArtifactManager>.instance.mBonus[6]);
+            // The booster-time artifact bonus extends the duration: a bonus of 0.5 turns 120 s into
+            // 180 s.
+            _add *= (1 + AFramework.Singleton<ArtifactManager>.instance.mBonus[(int)ArtifactBonusType.BoosterTimeBonus]);
             return _add;
         }
 
