@@ -17,8 +17,7 @@ namespace DunkMaster
     }
 
     /// <summary>
-    /// Slots of ArtifactManager.mBonus (9 entries); an artifact's buff adds to its slot. The code
-    /// reads some slots by number: 2 damage, 5 crit multiplier, 6 booster time, 8 idle speed.
+    /// Slots of ArtifactManager.mBonus (9 entries); an artifact's buff adds to its slot.
     /// Slots 4 and 7 are read by no line, so no artifact adds to them.
     /// Slots whose value is cast to int (crit multiplier, idle speed, and the gold multipliers
     /// cast to BigInteger) count only whole units.
@@ -80,7 +79,7 @@ namespace DunkMaster
     }
 
     /// <summary>
-    /// Tutorial ids for TutorialManager; some callers use the raw numbers.
+    /// Tutorial ids for TutorialManager.
     /// </summary>
     public enum TutorialType
     {
