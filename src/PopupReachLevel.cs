@@ -95,10 +95,10 @@ public class PopupReachLevel : PopupBase
             SkipButton.gameObject.SetActive(false);
 
             AdsButton.gameObject.AddComponent<TutorialButton>();
-            // Locked until tutorial 6 reports completion through its callback.
+            // Locked until the FreeBigChest tutorial reports completion through its callback.
             AdsButton.interactable = false;
 
-            SingletonMono<TutorialManager>.instance.TriggerTutorial(6, () =>
+            SingletonMono<TutorialManager>.instance.TriggerTutorial((int)TutorialType.FreeBigChest, () =>
             {
                 AdsButton.interactable = true;
             });
