@@ -19,7 +19,7 @@ public class DunkPreview : SingletonMono<DunkPreview>
     {
         // Wider screens get a smaller preview: 0.75 and above (3:4) is halved, 0.625 to 0.75 is
         // scaled to 0.8.
-        float ratio =    (float)Screen.width / (float)Screen.height;
+        float ratio =    (float)Screen.width / Screen.height;
         if (ratio >= 0.75f)
         {
             gameObject.transform.localScale = gameObject.transform.localScale * 0.5f;
