@@ -22,19 +22,19 @@ public class PopupSetting : PopupBase
         // rewrites no settings.
         SoundButton.InitUI(SingletonMono<SoundManager>.instance.MusicState);
         // Each toggle applies its setting immediately; nothing is applied on close.
-        SoundButton.OnToggleButtonChanceStatus += ((bool isActive) =>
+        SoundButton.OnToggleButtonChangeStatus += ((bool isActive) =>
         {
             SingletonMono<SoundManager>.instance.SetMusicState(isActive);
         });
 
         MusicButton.InitUI(SingletonMono<SoundManager>.instance.SFXState);
-        MusicButton.OnToggleButtonChanceStatus += ((bool isActive) =>
+        MusicButton.OnToggleButtonChangeStatus += ((bool isActive) =>
         {
             SingletonMono<SoundManager>.instance.SetSFXState(isActive);
         });
 
         VibrateButton.InitUI(Singleton<GameData>.instance.IsEnableVibrate());
-        VibrateButton.OnToggleButtonChanceStatus += ((bool isActive) =>
+        VibrateButton.OnToggleButtonChangeStatus += ((bool isActive) =>
         {
             Singleton<GameData>.instance.SetVibrate(isActive);
         });

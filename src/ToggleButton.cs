@@ -10,7 +10,7 @@ public class ToggleButton : MonoBehaviour
     public Sprite DeactiveSprite;
 
     [HideInInspector]
-    public System.Action<bool> OnToggleButtonChanceStatus;
+    public System.Action<bool> OnToggleButtonChangeStatus;
 
     /// <summary>
     /// Treated as active until InitUI sets the real state.
@@ -28,9 +28,9 @@ public class ToggleButton : MonoBehaviour
             // Active uses the default material (null); inactive uses grayscale.
             GetComponent<Button>().image.material = mIsActive ? null : SingletonUI<MainMenu>.instance.UIGrayScaleMaterial;
 
-            if (OnToggleButtonChanceStatus != null)
+            if (OnToggleButtonChangeStatus != null)
             {
-                OnToggleButtonChanceStatus(mIsActive);
+                OnToggleButtonChangeStatus(mIsActive);
             }
         });
     }
