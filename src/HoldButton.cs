@@ -15,23 +15,23 @@ public class HoldButton : MonoBehaviour
 
     private void Start()
     {
-        EventTrigger.Entry pEntry = new EventTrigger.Entry();
-        pEntry.eventID = EventTriggerType.PointerUp;
+        EventTrigger.Entry upEntry = new EventTrigger.Entry();
+        upEntry.eventID = EventTriggerType.PointerUp;
         // Release or leaving the button both end the hold.
-        pEntry.callback.AddListener((eventData) => { mOnHold = false; });
-        GetComponent<EventTrigger>().triggers.Add(pEntry);
+        upEntry.callback.AddListener((eventData) => { mOnHold = false; });
+        GetComponent<EventTrigger>().triggers.Add(upEntry);
 
-        EventTrigger.Entry bEntry = new EventTrigger.Entry();
-        bEntry.eventID = EventTriggerType.PointerExit;
-        bEntry.callback.AddListener((eventData) => { mOnHold = false; });
-        GetComponent<EventTrigger>().triggers.Add(bEntry);
+        EventTrigger.Entry exitEntry = new EventTrigger.Entry();
+        exitEntry.eventID = EventTriggerType.PointerExit;
+        exitEntry.callback.AddListener((eventData) => { mOnHold = false; });
+        GetComponent<EventTrigger>().triggers.Add(exitEntry);
 
-        EventTrigger.Entry eEntry = new EventTrigger.Entry();
-        eEntry.eventID = EventTriggerType.PointerDown;
+        EventTrigger.Entry downEntry = new EventTrigger.Entry();
+        downEntry.eventID = EventTriggerType.PointerDown;
         // Resetting the timer on press means the first repeat fires one full RateTime after the
         // press, not at once.
-        eEntry.callback.AddListener((eventData) => { mOnHold = true; mHoldingTime = 0; });
-        GetComponent<EventTrigger>().triggers.Add(eEntry);
+        downEntry.callback.AddListener((eventData) => { mOnHold = true; mHoldingTime = 0; });
+        GetComponent<EventTrigger>().triggers.Add(downEntry);
     }
 
     void Update()

@@ -42,12 +42,12 @@ public class VipTabContent : UIBehaviour
     private void Start()
     {
         TryTempButton.gameObject.AddComponent<TutorialButton>();
-        ShopConfig vipConfig = SingletonMono<GameManager>.instance.ShopTabConfig;
+        ShopConfig shopConfig = SingletonMono<GameManager>.instance.ShopTabConfig;
         // The panel stays empty if the shop config has no item with id "VIP".
-        ShopItemConfig test = vipConfig.Data.Find(config => config.Id == "VIP");
-        if (test != null)
+        ShopItemConfig vipItem = shopConfig.Data.Find(config => config.Id == "VIP");
+        if (vipItem != null)
         {
-            Init(test);
+            Init(vipItem);
         }
         TryTempButton.onClick.AddListener(OnTryVIPPernamety);
         TryButton.onClick.AddListener(OnTryVIP);
