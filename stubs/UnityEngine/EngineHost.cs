@@ -14,7 +14,7 @@ namespace UnityEngine
     /// </summary>
     public static class EngineHost
     {
-        private static double sFixedTime;
+        private static double sPendingFixedTime;
 
         /// <summary>
         /// Raised by Reset after the world is cleared, for stand-ins and singletons to drop their state.
@@ -74,7 +74,7 @@ namespace UnityEngine
             Input.sPressed.Clear();
             Time.Reset();
             Random.InitState(0);
-            sFixedTime = 0;
+            sPendingFixedTime = 0;
             if (Resetting != null)
             {
                 Resetting();
@@ -97,10 +97,10 @@ namespace UnityEngine
 
             float frameDelta = Time.deltaTime;
             float fixedStep = Time.fixedDeltaTime;
-            sFixedTime += frameDelta;
-            while (fixedStep > 0f && sFixedTime >= fixedStep - 1e-6)
+            sPendingFixedTime += frameDelta;
+            while (fixedStep > 0f && sPendingFixedTime >= fixedStep - 1e-6)
             {
-                sFixedTime -= fixedStep;
+                sPendingFixedTime -= fixedStep;
                 Time.SetDeltaTime(fixedStep);
                 LifeCycle.Run("FixedUpdate");
                 Physics2D.Simulate(fixedStep);
