@@ -198,7 +198,7 @@ public static class Scene
         float bonus = 0;
         foreach (ArtifactRecord record in Resources.Load<ArtifactConfig>("Config/ArtifactConfig").Record)
         {
-            if ((int)record.Buff[0].Type == 8)
+            if (record.Buff[0].Type == ArtifactBonusType.IdleSpeedBonus)
             {
                 bonus += record.Buff[0].BaseValue + record.Buff[0].IncrementPerLv * (record.MaxLevel - 1);
             }
