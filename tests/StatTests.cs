@@ -71,7 +71,7 @@ public class StatTests : World
 
         // The tap ends the shoot tutorial, the swipe starts and ends the swipe tutorial.
         Play("tap", "wait 0.5", "swipe", "wait 0.5");
-        Assert.True(TutorialManager.instance.IsCompleteTutorial(3));
+        Assert.True(TutorialManager.instance.IsCompleteTutorial((int)TutorialType.SwipeTutorial));
         GameData.instance.AddDiamond(10);
         Assert.True(boosterButton.NewIcon.gameObject.activeSelf);
 
