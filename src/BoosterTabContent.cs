@@ -113,14 +113,14 @@ public class BoosterTabContent : UIBehaviour
                 break;
             case ActionBoosterType.MCCrit:
                 LevelText.text = string.Format("Level: {0}", SingletonMono<MainCharacter>.instance.GetCritLv());
-                DescriptionText.text = string.Format("A shoot have {0}% to make\n x{1}-{2} score", SingletonMono<MainCharacter>.instance.GetCritChange(), SingletonMono<MainCharacter>.instance.GetCritMin(), SingletonMono<MainCharacter>.instance.GetCritMax());
+                DescriptionText.text = string.Format("A shoot have {0}% to make\n x{1}-{2} score", SingletonMono<MainCharacter>.instance.GetCritChance(), SingletonMono<MainCharacter>.instance.GetCritMin(), SingletonMono<MainCharacter>.instance.GetCritMax());
                 haveIcon = SingletonMono<MainCharacter>.instance.GetCritLv() < SingletonMono<MainCharacter>.instance.GetCritMaxLv();
                 CurrencyIconImage.gameObject.SetActive(haveIcon);
                 PriceText.text = haveIcon ? SingletonMono<MainCharacter>.instance.GetUpgradeCritPrice().ToString() : "MAX LV";
                 break;
             case ActionBoosterType.MCLucky:
                 LevelText.text = string.Format("Level: {0}", SingletonMono<MainCharacter>.instance.GetLuckyLv());
-                DescriptionText.text = string.Format("Player have {0}% chance\n to get x2 basket's reward", SingletonMono<MainCharacter>.instance.GetLuckyChange());
+                DescriptionText.text = string.Format("Player have {0}% chance\n to get x2 basket's reward", SingletonMono<MainCharacter>.instance.GetLuckyChance());
                 haveIcon = SingletonMono<MainCharacter>.instance.GetLuckyLv() < SingletonMono<MainCharacter>.instance.GetLuckyMaxLv();
                 CurrencyIconImage.gameObject.SetActive(haveIcon);
                 PriceText.text = haveIcon ? SingletonMono<MainCharacter>.instance.GetLuckyUpgradePrice().ToString() : "MAX LV";

@@ -81,7 +81,7 @@ namespace DunkMaster
         }
         
         /// <summary>
-        /// Round-robin over unlocked balls rather than random. The first call after Init returns
+        /// Round-robin over unlocked balls. The first call after Init returns
         /// ball 1 if it is unlocked, otherwise ball 0.
         /// </summary>
         public BallSkinData GetNextMcBall()

@@ -462,7 +462,7 @@ namespace DunkMaster
             reward *= 1 + Singleton<ArtifactManager>.instance.mBonus[(int)ArtifactBonusType.BasketGoldBonus];
             // The x2Reward booster multiplies it while active, and a Lucky roll (a percent) doubles it.
             reward *= (BigInteger)(SingletonMono<BoosterManager>.instance.IsBoosterActived(ActionBoosterType.x2Reward) ? SingletonMono<BoosterManager>.instance.BoosterModifier(ActionBoosterType.x2Reward) : 1);
-            reward *= (Random.Range(0, 100) < SingletonMono<MainCharacter>.instance.GetLuckyChange()) ? 2 : 1;
+            reward *= (Random.Range(0, 100) < SingletonMono<MainCharacter>.instance.GetLuckyChance()) ? 2 : 1;
             Singleton<GameData>.instance.AddGold(reward);
             if (mCurrentCloth != null)
             {

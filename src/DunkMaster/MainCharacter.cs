@@ -116,7 +116,7 @@ namespace DunkMaster
 
             // Random.Range(0, 100) is 0..99, so a crit chance of 100 or more always crits and 0
             // never does.
-            if (forceCrit || Random.Range(0, 100) < GetCritChange())
+            if (forceCrit || Random.Range(0, 100) < GetCritChance())
             {
                 // The integer Range max is exclusive, hence +1 so GetCritMax itself can be rolled.
                 // For example, min 2 and max 3 multiplies by 2 or 3.
@@ -132,7 +132,7 @@ namespace DunkMaster
             return mBallSkinData.CurrentDamage;
         }
 
-        public int GetLuckyChange()
+        public int GetLuckyChance()
         {
             return LuckyChance;
         }
@@ -181,7 +181,7 @@ namespace DunkMaster
 
 
 
-        public int GetCritChange()
+        public int GetCritChance()
         {
             return CritChance;
         }
